@@ -65,6 +65,7 @@ public class GameController : Singleton<GameController>
         totalStars = PlayerPrefs.GetInt("ToteStars", 0);
 
         currentlySelectedPerson = PlayerPrefs.GetInt("CurrentlySelected", 0);
+        kicker.ChangePersonInt(currentlySelectedPerson);
 
         SetAllPeopleOwnedData();
 
@@ -112,8 +113,7 @@ public class GameController : Singleton<GameController>
         {
             totalStars -= kicker.peopleCosts[currentlySelectedPerson];
             kicker.peopleOwned[currentlySelectedPerson] = true;
-            // Ownership is saved, but the reduced star total is only written to PlayerPrefs on the
-            // next SwitchState with a nonzero score.
+            PlayerPrefs.SetInt("ToteStars", totalStars);
             SaveAllPeopleOwnedData();
             SetupMainMenu(true, 0);
             totalStarsText.text = totalStars.ToString();
@@ -170,9 +170,8 @@ public class GameController : Singleton<GameController>
             bottleSpawner.enabled = true;
         }
 
-        // GetKey is true every frame while held, so the listener toggles each frame rather than
-        // once per press.
-        if (Input.GetKey(KeyCode.P))
+        // Toggles once per press, however long the key is held.
+        if (Input.GetKeyDown(KeyCode.P))
         {
             theMainListener.enabled = !theMainListener.enabled;
         }
@@ -225,6 +224,8 @@ public class GameController : Singleton<GameController>
             {
                 ingameUIAnimator.Play("InGameMenuStartAnim");
                 currentGameState = GameState.Ingame;
+                PlayerPrefs.SetInt("CurrentlySelected", currentlySelectedPerson);
+                PlayerPrefs.Save();
                 // Reset so the first star plays at 1.0 after PlayStarSound adds 0.1.
                 currentPlayPitch = 0.9f;
                 kicker.score = 0;

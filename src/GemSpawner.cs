@@ -25,6 +25,7 @@ public class GemSpawner : MonoBehaviour {
     // Use this for initialization
     void Start () {
         secondsLeft = 10f;
+        eachDifficultyTwice = false;
         // Starts with only two gem types in play; e.g. 6 sprites gives a modifier of -4.
         currentDifficultyModifier = (allTypesOfImage.Length - 2) * -1;
         RespawnGems();
@@ -46,8 +47,7 @@ public class GemSpawner : MonoBehaviour {
     }
 
     /// <summary>
-    /// Counts each type, then picks a type whose count is at least the current best and above its
-    /// right neighbour (left neighbour for the last type).
+    /// Counts each type, then picks the most common one; the first of equal counts wins.
     /// </summary>
     private int WorkOutWhichIntIsTheIntToBe()
     {
@@ -60,21 +60,10 @@ public class GemSpawner : MonoBehaviour {
         int _bestInt = 0;
         for (int i = 0; i < _allPossibilities.Length; i++)
         {
-            if (i < _allPossibilities.Length - 1)
+            if (_allPossibilities[i] > _allPossibilities[_bestInt])
             {
-                if (_allPossibilities[i] >= _allPossibilities[_bestInt] && _allPossibilities[i] > _allPossibilities[i + 1])
-                {
-                    _bestInt = i;
-                }
+                _bestInt = i;
             }
-            else
-            {
-                // Needs at least two active types, or index i − 1 is −1.
-                if (_allPossibilities[i] > _allPossibilities[i - 1] && _allPossibilities[i] >= _allPossibilities[_bestInt])
-                {
-                    _bestInt = i;
-                }
-            }            
         }
 
         for (int i = 0; i < _allPossibilities.Length; i++)
@@ -132,7 +121,7 @@ public class GemSpawner : MonoBehaviour {
 
     public void PressRestart()
     {
-        // Restart reuses Start: resets time and modifier but not the every-second-win flag.
+        // Restart reuses Start: resets time, modifier and the every-second-win flag.
         Start();
         gameOverScreen.SetActive(false);
     }

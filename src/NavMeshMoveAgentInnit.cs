@@ -34,8 +34,8 @@ public class NavMeshMoveAgentInnit : MonoBehaviour
         goal = whereToBud;
         agent.destination = whereToBud.position;
         startCalled = false;
-        // Each call starts another timer; an earlier one can still set startCalled before 0.5 s
-        // have passed since this call.
+        // Stops the earlier move's timer, so startCalled waits 0.5 s from this call.
+        StopAllCoroutines();
         StartCoroutine(StartCalledWaiting());
         if (charAnimator != null)
         {

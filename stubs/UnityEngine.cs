@@ -346,8 +346,10 @@ public static class Input
     public static bool mouseHeld;
     public static Vector3 mousePosition;
     internal static bool mouseHeldLastFrame;
+    internal static HashSet<KeyCode> keysLastFrame = new HashSet<KeyCode>();
 
     public static bool GetKey(KeyCode key) => keys.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !keysLastFrame.Contains(key);
     public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
     public static bool GetMouseButtonDown(int button) => GetMouseButton(button) && !mouseHeldLastFrame;
 }
@@ -462,6 +464,7 @@ public static class Engine
         }
         Running<AI.NavMeshAgent>().ForEach(_a => _a.Move(deltaTime));
         Input.mouseHeldLastFrame = Input.mouseHeld;
+        Input.keysLastFrame = new HashSet<KeyCode>(Input.keys);
         if (sceneToLoad is int _index)
         {
             sceneToLoad = null;

@@ -43,4 +43,25 @@ public class GemTests : SceneTests
         Assert.Equal("9.0", TextOf("TimerText"));
         Assert.Equal(_dealt, Get<SingleGem>(_wrong).myInt);
     }
+
+    [Fact]
+    public void ARestartPlaysTheFirstDifficultyTwiceAgain()
+    {
+        Start("gems");
+        Run("click GemSpawner TapThisButton " + GemOf(true), "click GemSpawner PressRestart", "click GemSpawner TapThisButton " + GemOf(true));
+        Assert.Equal(-4, Private("currentDifficultyModifier"));
+    }
+
+    [Fact]
+    public void TheGemToTapIsTheFirstMostCommonTypeDealt()
+    {
+        Start("gems");
+        for (int i = 0; i < 20; i++)
+        {
+            int[] _dealt = Enumerable.Range(0, 9).Select(g => Get<SingleGem>("Gem" + g).myInt).ToArray();
+            int[] _counts = Enumerable.Range(0, 6).Select(t => _dealt.Count(_d => _d == t)).ToArray();
+            Assert.Equal(System.Array.IndexOf(_counts, _counts.Max()), Private("intToBe"));
+            Run("click GemSpawner TapThisButton " + GemOf(true));
+        }
+    }
 }

@@ -85,6 +85,8 @@ public class KickTests : SceneTests
         Assert.Equal("15", TextOf("TotalStarsText"));
         Assert.Equal(1, PlayerPrefs.GetInt("Player1", 0));
         Assert.True(Shown("Hand"));
+        Start("kick");
+        Assert.Equal("15", TextOf("TotalStarsText"));
     }
 
     [Fact]
@@ -105,7 +107,7 @@ public class KickTests : SceneTests
         Assert.False(Get<AudioListener>("MainCamera").enabled);
         Assert.True(Shown("SoundOff") && !Shown("SoundOn"));
         Assert.True(Get<AudioSource>("StarSound").mute && Get<AudioSource>("SecondSound").mute && Get<AudioSource>("ThirdSound").mute);
-        Run("key P");
+        Run("key P 2");
         Assert.True(Get<AudioListener>("MainCamera").enabled);
     }
 
@@ -118,6 +120,18 @@ public class KickTests : SceneTests
         Assert.Equal(GameController.GameState.Ingame, Controller.currentGameState);
         Assert.Equal("InGameMenuStartAnim", Get<Animator>("InGameUI").state);
         Assert.Equal(1, Count("Bottle"));
+    }
+
+    [Fact]
+    public void TheCharacterARoundStartedWithIsShownAndSelectedOnTheNextStart()
+    {
+        PlayerPrefs.SetInt("Player2", 1);
+        Start("kick", "click Kicker ChangePerson", "click Kicker ChangePerson", "click GameController Swipeyyyyy");
+        Start("kick");
+        Assert.True(Shown("Person2") && Shown("Hand"));
+        Assert.False(Shown("Person0"));
+        Run("click Kicker ChangePerson");
+        Assert.True(Shown("Person3") && Shown("Lock"));
     }
 
     [Fact]

@@ -40,4 +40,13 @@ public class SquadTests : SceneTests
         Assert.Equal(_enemy.transform, GoalOf("Soldier1"));
         Assert.Null(GoalOf("Soldier2"));
     }
+
+    [Fact]
+    public void ARedirectSoonAfterAMoveWaitsItsOwnHalfSecondBeforeArriving()
+    {
+        Start("squad", "wait 0.3", "click ClickerController ClickEnemy Soldier1", "wait 0.3");
+        Assert.Equal(0, Engine.activeObjects.Count(_o => _o.tag == "Enemy"));
+        Run("wait 0.3");
+        Assert.Equal(2, Engine.activeObjects.Count(_o => _o.tag == "Enemy"));
+    }
 }
