@@ -439,13 +439,10 @@ public static class Engine
         Time.deltaTime = deltaTime;
         time += deltaTime;
         List<MonoBehaviour> _scripts = Running<MonoBehaviour>();
-        foreach (MonoBehaviour _s in _scripts.Where(_s => !_s.started))
+        foreach (MonoBehaviour _s in _scripts.Where(_s => !_s.started && _s.Running))
         {
-            if (_s.Running)
-            {
-                _s.started = true;
-                _s.Send("Start");
-            }
+            _s.started = true;
+            _s.Send("Start");
         }
         foreach (MonoBehaviour _s in _scripts.Where(_s => _s.started && _s.Running))
         {

@@ -45,8 +45,8 @@ public class SquadTests : SceneTests
     public void ARedirectSoonAfterAMoveWaitsItsOwnHalfSecondBeforeArriving()
     {
         Start("squad", "wait 0.3", "click ClickerController ClickEnemy Soldier1", "wait 0.3");
-        Assert.Equal(0, Engine.activeObjects.Count(_o => _o.tag == "Enemy"));
+        Assert.Equal(0, Count("Enemy"));
         Run("wait 0.3");
-        Assert.Equal(2, Engine.activeObjects.Count(_o => _o.tag == "Enemy"));
+        Assert.Equal(2, Count("Enemy"));
     }
 }
