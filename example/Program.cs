@@ -36,7 +36,10 @@ public static class Host
                 break;
             case "key":
                 Input.keys.Add(Enum.Parse<KeyCode>(_w[1], true));
-                Run("wait " + (_w.Length > 2 ? int.Parse(_w[2]) * 0.02f : 0.02f).ToString(CultureInfo.InvariantCulture));
+                for (int i = _w.Length > 2 ? int.Parse(_w[2]) : 1; i > 0; i--)
+                {
+                    Engine.Step(0.02f);
+                }
                 Input.keys.Clear();
                 break;
             case "tap":
