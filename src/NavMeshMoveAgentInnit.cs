@@ -20,6 +20,8 @@ public class NavMeshMoveAgentInnit : MonoBehaviour
         {
             charAnimator = gameObject.GetComponent<Animator>();
         }
+        // Also got here, so a goal set in the inspector is followed before any SetNextMove.
+        agent = GetComponent<NavMeshAgent>();
     }
 
     /// <summary>
@@ -79,11 +81,12 @@ public class NavMeshMoveAgentInnit : MonoBehaviour
             }
 
             // Arrival is handled once: the agent faces the goal and asks the controller for the
-            // next waypoint, which may call SetNextMove again.
+            // next waypoint; checks wait for the next SetNextMove.
             if (gotToDestination)
             {
                 transform.rotation = Quaternion.LookRotation(goal.position - transform.position);
                 gotToDestination = false;
+                startCalled = false;
                  if (clickerController != null)
                 {
                     clickerController.MoveNextWaypoint();

@@ -49,4 +49,13 @@ public class SquadTests : SceneTests
         Run("wait 0.3");
         Assert.Equal(2, Count("Enemy"));
     }
+
+    [Fact]
+    public void AGoalSetInTheInspectorIsFollowedBeforeAnyMove()
+    {
+        Host.Start("squad");
+        Get<NavMeshMoveAgentInnit>("Soldier1").goal = Engine.Find("Waypoint1").transform;
+        Run("wait 1");
+        Assert.InRange(Engine.Find("Soldier1").transform.position.x, 3f, 4f);
+    }
 }
