@@ -14,7 +14,7 @@ public class ClickerController : Singleton<ClickerController> {
     [SerializeField] private GameObject enemyToSpawn;
     private int currentWaypoint;
     private bool wasPreviouslyPressed;
-    private float maxTime = 200000;
+    private float secondsLeft = 200000;
 
     protected ClickerController()
     {
@@ -46,10 +46,10 @@ public class ClickerController : Singleton<ClickerController> {
         wasPreviouslyPressed = Input.GetMouseButton(0);
 
         // Counts down in seconds; 200000 gives roughly 55 hours before the scene-0 reload.
-        maxTime -= Time.deltaTime;
-        timerText.text = maxTime.ToString("0.0");
+        secondsLeft -= Time.deltaTime;
+        timerText.text = secondsLeft.ToString("0.0");
 
-        if (maxTime <= 0)
+        if (secondsLeft <= 0)
         {
             SceneManager.LoadScene(0);
         }
@@ -83,13 +83,13 @@ public class ClickerController : Singleton<ClickerController> {
     /// <summary>
     /// Redirects every active soldier to the tapped enemy; inactive soldiers keep their old goal.
     /// </summary>
-    public void ClickEnemy(Transform whichNEmey)
+    public void ClickEnemy(Transform whichEnemy)
     {
         for (int i = 0; i < allSoldiers.Length; i++)
         {
             if (allSoldiers[i].gameObject.activeSelf)
             {
-                allSoldiers[i].SetNextMove(whichNEmey);
+                allSoldiers[i].SetNextMove(whichEnemy);
             }
         }
     }

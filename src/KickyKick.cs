@@ -67,9 +67,9 @@ public class KickyKick : MonoBehaviour
         GameController.Instance.SetAllPeopleOwnedData();
     }
 
-    public void ChangePersonInt(int whichy)
+    public void ChangePersonInt(int whichPerson)
     {
-        currentPerson = whichy;
+        currentPerson = whichPerson;
 
         for (int i = 0; i < allPeople.Length; i++)
         {
