@@ -245,7 +245,7 @@ public class GameController : Singleton<GameController>
         else
         {
             lockObject.SetActive(true);
-            lockCost.text = "" + _cost;
+            lockCost.text = _cost.ToString();
             handObject.SetActive(false);
             swipeTextObject.SetActive(false);
         }

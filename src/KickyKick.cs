@@ -179,7 +179,7 @@ public class KickyKick : MonoBehaviour
     /// Kick timing: 0.25 s wind-up, 0.19 s hit window, 0.06 s recovery; a new kick is accepted
     /// after 0.5 s in total.
     /// </summary>
-    System.Collections.IEnumerator WaitThenAllowKick()
+    IEnumerator WaitThenAllowKick()
     {
         isInHitRange = false;
         yield return new WaitForSeconds(0.25f);

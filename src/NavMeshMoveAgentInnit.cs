@@ -49,7 +49,7 @@ public class NavMeshMoveAgentInnit : MonoBehaviour
         Debug.Log("Next move hit 2");
     }
 
-    System.Collections.IEnumerator StartCalledWaiting()
+    IEnumerator StartCalledWaiting()
     {
         yield return new WaitForSeconds(0.5f);
         startCalled = true;
